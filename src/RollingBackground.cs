@@ -200,7 +200,7 @@ public class RollingBackground : MonoBehaviour
 		if(m_PoopyScript == null || m_PoopyScript.IsFalling())
 			return;
 		
-		if(m_PoopyScript.AnimationType == Poopy.Animation.Normal) {
+		if(m_PoopyScript.AnimationType == Poopy.Animation.Wobble) {
 			bool isFirst = !m_PoopyScript.IsFloating() && !m_PoopyScript.IsDying();
 			// Touch holds the wobble at 0.02; otherwise it grows with speed, up to 0.05.
 			float animationValue = MainLogic.TouchInProgress ? 0.02f : Mathf.Clamp(Speed.y, 0, 0.05f);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class ConnectionManager
+{
+	public static bool HasConnection()
+	{
+		return Application.internetReachability != NetworkReachability.NotReachable;
+	}
+}
