@@ -91,8 +91,8 @@ public class LevelElement : MonoBehaviour
     }
 
     /// <summary>
-    /// Init expects MainLogic.ChallengeData to be set, since it reads DefaultColor from it. This
-    /// replaces any COLOR value given in the XML.
+    /// Init sets ElementColor as the field's initializer does: the challenge's DefaultColor, or 20
+    /// with no challenge. This replaces any COLOR value given in the XML.
     /// </summary>
     public void Init()
     {
@@ -102,7 +102,7 @@ public class LevelElement : MonoBehaviour
             m_bWhiteElements = true;
        }
 
-        ElementColor = MainLogic.ChallengeData.DefaultColor;
+        ElementColor = MainLogic.ChallengeData != null ? MainLogic.ChallengeData.DefaultColor : 20;
         float position = Position;
         float rotation = 0;
         // Speed is turned into a sweep length in animation ticks: a Speed of 1 gives 50 ticks.

@@ -189,9 +189,9 @@ public class MainLogic : MonoBehaviour
 
 		if (m_bWon)
 		{
-			// This local value is not written back to RollingBackground.Speed, so WinGame is only
-			// reached if the speed is already within EPS of zero.
+			// Brakes three times as hard as usual until the speed is within EPS of zero.
 			currentSpeed -= ConstantManager.DECCELERATION * 3;
+			RollingBackground.Speed = new Vector3(0, currentSpeed, 0);
 			if (Mathf.Abs(currentSpeed) < ConstantManager.EPS)
 			{
 				WinGame();
