@@ -24,7 +24,7 @@ public static class GameScene
 		if (mode == "challenge")
 			MainLogic.ChallengeData = new Challenge { Index = n, File = "level", StartingPoint = n * 40, EndPoint = n * 40 + 40, BackgroundColor = n % 20, PrevColor = (n + 19) % 20, NextColor = (n + 1) % 20, DefaultColor = n % 20, Reward = 10, CompletedReward = 2 };
 		else if (mode == "alltexts")
-			MainLogic.ChallengeData = new Challenge { Index = 1, File = "alltexts", StartingPoint = 0, EndPoint = 40, BackgroundColor = 20, PrevColor = 20, NextColor = 20, DefaultColor = 20, Reward = 0, CompletedReward = 0 };
+			MainLogic.ChallengeData = new Challenge { Index = 1, File = "alltexts", StartingPoint = 0, EndPoint = 40, BackgroundColor = 20, PrevColor = 20, NextColor = 20, DefaultColor = 20 };
 		else if (mode == "endless")
 			MainLogic.ChallengeData = null;
 		else

@@ -180,8 +180,7 @@ namespace UnityEngine
 
 		internal override Component Clone()
 		{
-			Transform copy = new Transform { m_localPosition = m_localPosition, localScale = localScale, rotation = rotation };
-			return copy;
+			return new Transform { m_localPosition = m_localPosition, localScale = localScale, rotation = rotation };
 		}
 
 		private static Vector3 Scale(Vector3 scale, Vector3 v, bool inverse)
