@@ -33,7 +33,7 @@ public class ElementTests : GameTest
 		Assert.Equal(1.8f, shapes[0].transform.localScale.x, 3);
 		Assert.Equal(ConstantManager.SHADOW_COLOR, shapes[1].color);
 		Assert.Equal(0.07f, shapes[1].transform.position.x - shapes[0].transform.position.x, 3);
-		Assert.False(shapes[1].collider2D.enabled);
+		Assert.False(shapes[1].GetComponent<Collider2D>().enabled);
 
 		SpriteRenderer[] kicker = Shapes(First(LevelElement.ElementType.StaticKicker));
 		Assert.Equal(ConstantManager.BK_COLORS[20], kicker[0].color);

@@ -114,7 +114,6 @@ namespace UnityEngine
 		internal static System.Random s_random = new System.Random(0);
 
 		public static int Range(int min, int max) { return s_random.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
 	}
 
 	/// <summary>

@@ -75,7 +75,6 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		internal override bool IsDestroyed { get { return m_destroyed; } }
 
@@ -113,7 +112,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		internal override bool IsDestroyed { get { return m_gameObject.m_destroyed; } }
 
