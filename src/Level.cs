@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -46,7 +47,7 @@ public class Level : MonoBehaviour
         float heightMultiplier = 1.0f;
         if (SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-            heightMultiplier = Single.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+            heightMultiplier = Single.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), CultureInfo.InvariantCulture);
         }
 
         float startPoint = 0;
@@ -60,9 +61,9 @@ public class Level : MonoBehaviour
             AddBoundaryElements(startPoint, endPoint);
         }
 
-        // Relative heights chain from here, so in a challenge the first "+" offset counts from the
-        // widened start rather than from zero.
-        float lastHeight = startPoint;
+        // Relative heights chain from zero, so in a challenge they keep their place in the level
+        // whatever part of it is loaded.
+        float lastHeight = 0;
         foreach (XmlNode elem in doc.ChildNodes[0].ChildNodes)
         {
             if (elem.Name == "element")
@@ -73,7 +74,7 @@ public class Level : MonoBehaviour
                 // and anything else is absolute. An empty HEIGHT throws on ht[0].
                 if (ht[0] == '+')
                 {
-                    height = lastHeight + Single.Parse(ht.Substring(1))*heightMultiplier;
+                    height = lastHeight + Single.Parse(ht.Substring(1), CultureInfo.InvariantCulture)*heightMultiplier;
                 }
                 else if (ht[0] == '=')
                 {
@@ -81,7 +82,7 @@ public class Level : MonoBehaviour
                 }
                 else
                 {
-                    height = Single.Parse(ht);
+                    height = Single.Parse(ht, CultureInfo.InvariantCulture);
                     // Only positive absolute heights are scaled; zero and negative heights keep
                     // their raw value.
                     height *= height > 0 ? heightMultiplier : 1;
@@ -97,12 +98,12 @@ public class Level : MonoBehaviour
                 LevelElement em = element.GetComponent<LevelElement>();
 
                 em.Height = height;
-                if (elem.Attributes["POSITION"] != null) em.Position = Single.Parse(elem.Attributes["POSITION"].Value);
+                if (elem.Attributes["POSITION"] != null) em.Position = Single.Parse(elem.Attributes["POSITION"].Value, CultureInfo.InvariantCulture);
                 if (elem.Attributes["TXTCOLOR"] != null) em.TextColor = elem.Attributes["TXTCOLOR"].Value;
                 if (elem.Attributes["TXTALIGN"] != null) em.TextAlign = elem.Attributes["TXTALIGN"].Value;
-                if (elem.Attributes["SPEED"] != null) em.Speed = Single.Parse(elem.Attributes["SPEED"].Value);
-                if (elem.Attributes["PERIOD"] != null) em.Period = Single.Parse(elem.Attributes["PERIOD"].Value);
-                if (elem.Attributes["RADIUS"] != null) em.Radius = Single.Parse(elem.Attributes["RADIUS"].Value);
+                if (elem.Attributes["SPEED"] != null) em.Speed = Single.Parse(elem.Attributes["SPEED"].Value, CultureInfo.InvariantCulture);
+                if (elem.Attributes["PERIOD"] != null) em.Period = Single.Parse(elem.Attributes["PERIOD"].Value, CultureInfo.InvariantCulture);
+                if (elem.Attributes["RADIUS"] != null) em.Radius = Single.Parse(elem.Attributes["RADIUS"].Value, CultureInfo.InvariantCulture);
                 if (elem.Attributes["ROTATING"] != null) em.Rotating = Boolean.Parse(elem.Attributes["ROTATING"].Value);
                 if (elem.Attributes["NOSHADOW"] != null) em.NoShadow = Boolean.Parse(elem.Attributes["NOSHADOW"].Value);
                 if (elem.Attributes["CLOCKWISE"] != null) em.ClockWise = Boolean.Parse(elem.Attributes["CLOCKWISE"].Value);
@@ -111,13 +112,13 @@ public class Level : MonoBehaviour
                 {
                     string[] scale = elem.Attributes["SCALE"].Value.Split(new char[]{','});
                     // A single SCALE value leaves Y at 1; "2" gives (2, 1).
-                    em.Scale = new Vector2(Single.Parse(scale[0]), scale.Length > 1 ? Single.Parse(scale[1]) : 1);
+                    em.Scale = new Vector2(Single.Parse(scale[0], CultureInfo.InvariantCulture), scale.Length > 1 ? Single.Parse(scale[1], CultureInfo.InvariantCulture) : 1);
                 }
                 if (elem.Attributes["PARAMS"] != null)
                 {
                     string[] param = elem.Attributes["PARAMS"].Value.Split(new char[]{','});
                     // PARAMS needs two comma-separated values, otherwise param[1] is out of range.
-                    em.Params = new Vector2(Single.Parse(param[0]), Single.Parse(param[1]));
+                    em.Params = new Vector2(Single.Parse(param[0], CultureInfo.InvariantCulture), Single.Parse(param[1], CultureInfo.InvariantCulture));
                 }
                 if (elem.Attributes["TEMPLATE"] != null)
                 {
@@ -214,7 +215,7 @@ public class Level : MonoBehaviour
         float heightMultiplier = 1.0f;
         if (SkinManager.IsLoaded() && SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-            heightMultiplier = Single.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+            heightMultiplier = Single.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), CultureInfo.InvariantCulture);
         }
 
         GameObject coin_template = m_arrCustomElements["Coin"];

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,9 +17,14 @@ public class LevelTests : GameTest
 	public void RelativeHeightsChainFromThePreviousElement()
 	{
 		PlayerPrefs.SetString("$BEST", "42");
-		LevelElement[] loaded = Load("heights").Where(e => e.Type != LevelElement.ElementType.Coin).ToArray();
+		// A device whose locale writes decimals with a comma reads the level's points the same.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		LevelElement[] loaded;
+		try { loaded = Load("heights").Where(e => e.Type != LevelElement.ElementType.Coin).ToArray(); }
+		finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
 
-		// 5 lies before the challenge's range (30 to 90) and is skipped, but "+30" still counts from it.
+		// "+5" counts from zero, not from the challenge's start, so it lies before the range (30 to 90)
+		// and is skipped, but "+30" still counts from it.
 		LevelElement block = loaded.Single(e => e.Type == LevelElement.ElementType.StaticBlock);
 		LevelElement kicker = loaded.Single(e => e.Type == LevelElement.ElementType.StaticKicker);
 		LevelElement best = loaded.Single(e => e.Text == "42");
