@@ -157,7 +157,6 @@ public class RollingBackground : MonoBehaviour
 				c =  ConstantManager.BK_COLORS[MainLogic.ChallengeData.PrevColor];
 			if(MainLogic.CurrentHeight > MainLogic.ChallengeData.EndPoint-NEXT_LEVEL_OFFSET)
 				c = ConstantManager.BK_COLORS[MainLogic.ChallengeData.NextColor];
-			c = Color.white;		
 			renderer.color = c;
 		}
 		else

@@ -33,6 +33,18 @@ public class BackgroundTests : GameTest
 	}
 
 	[Fact]
+	public void AChallengeTintsItsFirstTilesWithThePreviousColour()
+	{
+		Start("challenge", "1");
+		Play("wait 1");
+
+		Color[] colours = Tiles().Select(t => t.color).ToArray();
+		Assert.Contains(ConstantManager.BK_COLORS[0], colours);
+		Assert.Contains(ConstantManager.BK_COLORS[1], colours);
+		Assert.DoesNotContain(Color.white, colours);
+	}
+
+	[Fact]
 	public void TheLogoWobbles()
 	{
 		Start("endless");
