@@ -229,7 +229,7 @@ public class LevelElement : MonoBehaviour
                 transform.position = m_PivotPosition;
 
                 // Coins need this shadow, because Update rotates m_shadowRenderer for coins.
-                if (!NoShadow && Type != ElementType.Ditch  && Type != ElementType.Warning) CreateShadow();
+                if (Type != ElementType.Ditch  && Type != ElementType.Warning) CreateShadow();
                 break;
             default: break;
         }
@@ -266,9 +266,9 @@ public class LevelElement : MonoBehaviour
         m_shadowRenderer.transform.rotation = m_renderer.transform.rotation;
         m_shadowRenderer.transform.parent = transform;
         m_shadowRenderer.transform.localScale = m_renderer.transform.localScale;
-        // Kicker shadows still exist but stay hidden, because Update writes to the shadow
-        // renderer.
-        if (Type == ElementType.StaticKicker) m_shadowRenderer.enabled = false;
+        // Kicker and NoShadow shadows still exist but stay hidden, because Update writes to the
+        // shadow renderer.
+        if (Type == ElementType.StaticKicker || NoShadow) m_shadowRenderer.enabled = false;
         if (Texture != null)
         {
             m_shadowRenderer.sprite = Texture;

@@ -47,15 +47,19 @@ public class ElementTests : GameTest
 	{
 		Start("endless");
 		Play("wait 1");
+		((Level)Object.FindObjectsOfType(typeof(Level))[0]).Add(new LevelElement { Type = LevelElement.ElementType.RotatingBlock, Height = 100, Scale = new Vector2(1, 1), NoShadow = true });
+		Play("wait 1");
+		Transform unshadowed = Shapes(Elements(LevelElement.ElementType.RotatingBlock).Single(e => e.NoShadow))[0].transform;
 		LevelElement moving = First(LevelElement.ElementType.MovingBlock), pivot = First(LevelElement.ElementType.PivotRotatingBlock);
 		Transform rotating = Shapes(First(LevelElement.ElementType.RotatingBlock))[0].transform, coin = Shapes(First(LevelElement.ElementType.Coin))[0].transform;
 		SpriteRenderer warning = Shapes(First(LevelElement.ElementType.Warning))[0];
-		float x = moving.transform.position.x, angle = rotating.rotation.eulerAngles.z, spin = coin.rotation.eulerAngles.y, alpha = warning.color.a;
+		float x = moving.transform.position.x, angle = rotating.rotation.eulerAngles.z, spin = coin.rotation.eulerAngles.y, alpha = warning.color.a, turned = unshadowed.rotation.eulerAngles.z;
 		Vector3 orbit = pivot.transform.position;
 
 		Play("wait 10");
 		Assert.NotEqual(x, moving.transform.position.x);
 		Assert.Equal(angle + 20, rotating.rotation.eulerAngles.z, 3);
+		Assert.Equal(turned + 10, unshadowed.rotation.eulerAngles.z, 3);
 		Assert.Equal(spin + 20, coin.rotation.eulerAngles.y, 3);
 		Assert.NotEqual(alpha, warning.color.a);
 		Assert.NotEqual(orbit, pivot.transform.position);
