@@ -107,10 +107,10 @@ public class MainLogic : MonoBehaviour
 	{
 		SoundManager.GetInstance().PlaySound("applause");
 
-		// Challenge distance counts from StartingPoint; e.g. height 130.7 from start 100 adds 30.
+		// Challenge distance counts from StartingPoint; e.g. height 130.7 from start 100 gives 30.
 		var distance = Mathf.FloorToInt(ChallengeData == null ? CurrentHeight : CurrentHeight - ChallengeData.StartingPoint);
 		if (distance > 0)
-			UserManager.LastDistance += distance;
+			UserManager.LastDistance = distance;
 		UserManager.DistanceToAdd = UserManager.LastDistance > 0;
 
 		var challengeName = "AllTextsScreen";

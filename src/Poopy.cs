@@ -93,7 +93,7 @@ public class Poopy : MonoBehaviour
 		if (SkinManager.HasVar("ANIMATION"))
 			AnimationType = (Animation)(int)System.Enum.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
 		if (SkinManager.HasVar("ANIMATION_SPEED"))
-			s_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"));
+			s_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 		if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
 			s_fDieAnimationMultiplier = float.Parse(SkinManager.GetVar("DIE_ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 		if (SkinManager.HasVar("COIN_VALUE"))
@@ -472,7 +472,7 @@ public class Poopy : MonoBehaviour
 
 		var distance = Mathf.FloorToInt(MainLogic.ChallengeData == null ? MainLogic.CurrentHeight : MainLogic.CurrentHeight - MainLogic.ChallengeData.StartingPoint);
 		if (distance > 0)
-			UserManager.LastDistance += distance;
+			UserManager.LastDistance = distance;
 		UserManager.DistanceToAdd = UserManager.LastDistance > 0;
 		UserManager.CoinsToAdd = false;
 

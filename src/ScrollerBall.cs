@@ -175,7 +175,7 @@ public class ScrollerBall : MonoBehaviour
         else
         {
             // Faster scrolling makes the bottom highlight more opaque and the top fainter.
-            float valueA = ALPHA_OFFSET + Mathf.Clamp01(ALPHA_OFFSET + RollingBackground.Speed.y*2);
+            float valueA = Mathf.Clamp01(ALPHA_OFFSET + RollingBackground.Speed.y*2);
             float valueB = Mathf.Clamp01(ALPHA_OFFSET - RollingBackground.Speed.y*2);
             Bottom.color = new Color(1, 1, 1, valueA);
             ShadowBottom.color = new Color(ConstantManager.SHADOW_COLOR.r, ConstantManager.SHADOW_COLOR.g, ConstantManager.SHADOW_COLOR.b, Mathf.Clamp(valueA, 0, ConstantManager.SHADOW_COLOR.a));
@@ -298,7 +298,7 @@ public class ScrollerBall : MonoBehaviour
         int distance = Mathf.FloorToInt(MainLogic.ChallengeData == null ? MainLogic.CurrentHeight : MainLogic.CurrentHeight - MainLogic.ChallengeData.StartingPoint);
         if(distance > 0)
         {
-            UserManager.LastDistance += distance;
+            UserManager.LastDistance = distance;
         }
         UserManager.DistanceToAdd = UserManager.LastDistance > 0;
        

@@ -9,13 +9,13 @@ public class BallTests : GameTest
 		Start("endless", "ball");
 		Play("wait 1");
 		ScrollerBall ball = Player<ScrollerBall>();
-		Assert.Equal(0.8f, ball.Bottom.color.a, 3);
+		Assert.Equal(0.4f + 2 * RollingBackground.Speed.y, ball.Bottom.color.a, 3);
 		Assert.Equal(0.4f, ball.Top.color.a, 3);
 
 		Add(LevelElement.ElementType.StaticKicker, 2);
 		Play("swipe 10");
 		Assert.Equal(0, ball.Top.color.a);
-		Assert.Equal(0.8f + 2 * RollingBackground.Speed.y, ball.Bottom.color.a, 3);
+		Assert.Equal(0.4f + 2 * RollingBackground.Speed.y, ball.Bottom.color.a, 3);
 
 		Play("wait 45");
 		Assert.True(ball.Ball.transform.localScale.x > 1.5f);

@@ -39,4 +39,17 @@ public class SaveMeTests : GameTest
 		Play("wait 5");
 		Assert.True(poopy.GetComponent<BoxCollider2D>().enabled);
 	}
+
+	[Fact]
+	public void ACrashAfterAContinueCountsTheDistanceOnce()
+	{
+		PlayerPrefs.SetInt("COINS", 15);
+		Crash("endless", "ball");
+		Play("press 1", "swipe 10", "wait 20");
+		Add(LevelElement.ElementType.StaticBlock, MainLogic.CurrentHeight + 2);
+		Play("swipe 10", "wait 40");
+
+		Assert.Equal("Game over", PopupManager.Title);
+		Assert.Equal(Mathf.FloorToInt(MainLogic.CurrentHeight), UserManager.LastDistance);
+	}
 }
