@@ -18,10 +18,11 @@ public class LevelTests : GameTest
 	{
 		PlayerPrefs.SetString("$BEST", "42");
 		// A device whose locale writes decimals with a comma reads the level's points the same.
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		LevelElement[] loaded;
 		try { loaded = Load("heights").Where(e => e.Type != LevelElement.ElementType.Coin).ToArray(); }
-		finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+		finally { CultureInfo.CurrentCulture = culture; }
 
 		// "+5" counts from zero, not from the challenge's start, so it lies before the range (30 to 90)
 		// and is skipped, but "+30" still counts from it.
