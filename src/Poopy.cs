@@ -43,7 +43,7 @@ public class Poopy : MonoBehaviour
 
 	public Sprite[] MoveAnimation;
 	public Sprite[] DeadAnimation;
-	private float s_fAnimationMultiplier = 1f;
+	private float m_fAnimationMultiplier = 1f;
 
 	private int m_nCoinValue = ConstantManager.COIN_VALUE;
 
@@ -58,7 +58,7 @@ public class Poopy : MonoBehaviour
 	private float m_fInvincibleMeter;
 
 	private const float ALPHA_OFFSET = 0.4f;
-	private float m_bHeight;
+	private float m_fHeight;
 
 	private bool m_bFalling = false;
 	private bool m_bFell = false;
@@ -80,7 +80,7 @@ public class Poopy : MonoBehaviour
 	private bool m_bDying = false;
 	private float m_fDieTimer = 0;
 	private float m_fDieSpriteIndex;
-	private float s_fDieAnimationMultiplier = 1f;
+	private float m_fDieAnimationMultiplier = 1f;
 
 	private int m_nCurrentSpriteIndex = 0;
 	private float m_fSpriteIndex = 0;
@@ -93,9 +93,9 @@ public class Poopy : MonoBehaviour
 		if (SkinManager.HasVar("ANIMATION"))
 			AnimationType = (Animation)(int)System.Enum.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
 		if (SkinManager.HasVar("ANIMATION_SPEED"))
-			s_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
+			m_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 		if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
-			s_fDieAnimationMultiplier = float.Parse(SkinManager.GetVar("DIE_ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
+			m_fDieAnimationMultiplier = float.Parse(SkinManager.GetVar("DIE_ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 		if (SkinManager.HasVar("COIN_VALUE"))
 			m_nCoinValue = Int32.Parse(SkinManager.GetVar("COIN_VALUE"));
 
@@ -113,7 +113,7 @@ public class Poopy : MonoBehaviour
 		HideMessage();
 
 
-		m_bHeight = transform.position.y;
+		m_fHeight = transform.position.y;
 
 		// Set before the scene is reloaded after coins are bought; jumps straight back to the
 		// continue popup.
@@ -151,7 +151,7 @@ public class Poopy : MonoBehaviour
 			m_fStepIndex = 0;
 		}
 
-		m_fSpriteIndex += speed * s_fAnimationMultiplier;
+		m_fSpriteIndex += speed * m_fAnimationMultiplier;
 		// One full walk cycle ends the Auto animation until the next random trigger.
 		if (m_fSpriteIndex >= MoveAnimation.Length)
 		{
@@ -190,10 +190,10 @@ public class Poopy : MonoBehaviour
 		{
 			if (m_fDieTimer > 0)
 			{
-				m_fDieTimer -= s_fDieAnimationMultiplier;
+				m_fDieTimer -= m_fDieAnimationMultiplier;
 				DeadPoopySprite.sprite = DeadAnimation[(int)m_fDieSpriteIndex];
 				// Holds on the last death frame instead of running past the array.
-				if ((int)m_fDieSpriteIndex < DeadAnimation.Length - 1) { m_fDieSpriteIndex += s_fDieAnimationMultiplier; }
+				if ((int)m_fDieSpriteIndex < DeadAnimation.Length - 1) { m_fDieSpriteIndex += m_fDieAnimationMultiplier; }
 			}
 			else
 			{
@@ -335,7 +335,7 @@ public class Poopy : MonoBehaviour
 		{
 			// Pins the character to its start height and upright unless the death animation is
 			// playing.
-			transform.position = new Vector3(0.0f, m_bHeight, transform.position.z);
+			transform.position = new Vector3(0.0f, m_fHeight, transform.position.z);
 			transform.rotation = Quaternion.identity;
 		}
 	}

@@ -31,7 +31,7 @@ public class RollingBackground : MonoBehaviour
 
 	#region Private Variables
 
-	private float m_nRullerWidth = 0.15f;
+	private float m_fRullerWidth = 0.15f;
 	private List<GameObject> m_arrBackgrounds;
 	private List<RullerElement> m_arrRullers;
 	/// <summary>
@@ -41,7 +41,7 @@ public class RollingBackground : MonoBehaviour
 	private static Vector3 ORIGINAL_POSITION_FIRST = new Vector3(0, -1, 0);
 	private int m_nSpawnCount = 0;
 	private int m_nRullerCounter;
-	private float m_nRightScreenEdge;
+	private float m_fRightScreenEdge;
 	private Poopy m_PoopyScript;
 	private bool m_bScriptInitialized;
 
@@ -50,7 +50,7 @@ public class RollingBackground : MonoBehaviour
 	/// Added to Speed.y when driving Poopy.Animate, so the animation keeps moving at zero speed
 	/// when CONSTANT_ANIMATION is true.
 	/// </summary>
-	private float s_fSpeedOffset;
+	private float m_fSpeedOffset;
 
 	public void Awake()
 	{
@@ -65,7 +65,7 @@ public class RollingBackground : MonoBehaviour
 
 		// bool.Parse throws if the skin variable is missing or not "true"/"false".
 		if(bool.Parse(SkinManager.GetVar("CONSTANT_ANIMATION")))
-			s_fSpeedOffset = 0.1f;
+			m_fSpeedOffset = 0.1f;
 
 		Backgrounds = SkinManager.GetAllSprites("background").ToArray();
 	}
@@ -74,7 +74,7 @@ public class RollingBackground : MonoBehaviour
 	{
 		m_arrBackgrounds = new List<GameObject>();
 		m_arrRullers = new List<RullerElement>();
-		m_nRightScreenEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
+		m_fRightScreenEdge = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
 
 		// Twelve tiles 3.5 units apart, from y = -1 + 21 = 20 down to y = -1 - 17.5 = -18.5, so
 		// the screen is covered before the first Update.
@@ -168,29 +168,29 @@ public class RollingBackground : MonoBehaviour
 
 	private void ResetHeights()
 	{
-		float nCurrentZ = 0;
+		float fCurrentZ = 0;
 		foreach(GameObject box in m_arrBackgrounds)
 		{
-			box.transform.position = new Vector3(box.transform.position.x, box.transform.position.y, nCurrentZ);
-			nCurrentZ -= 0.1f;
+			box.transform.position = new Vector3(box.transform.position.x, box.transform.position.y, fCurrentZ);
+			fCurrentZ -= 0.1f;
 		}
 	}
 
 	private void MoveBackground()
 	{
 		// Removal is deferred because the list cannot change while it is being enumerated.
-		List<GameObject> m_arrToRemove = new List<GameObject>();
+		List<GameObject> arrToRemove = new List<GameObject>();
 		foreach(GameObject box in m_arrBackgrounds)
 		{
 			// A tile is tested before this frame's move, so it is destroyed one frame after
 			// passing MAX_X.
 			if(box.transform.position.y > MAX_X)
-				m_arrToRemove.Add(box);
+				arrToRemove.Add(box);
 				
 			box.transform.position += Speed;
 		}
 		
-		foreach(GameObject box in m_arrToRemove)
+		foreach(GameObject box in arrToRemove)
 		{
 			m_arrBackgrounds.Remove(box);
 			Destroy(box);
@@ -213,7 +213,7 @@ public class RollingBackground : MonoBehaviour
 		}
 		else if(m_PoopyScript.AnimationType == Poopy.Animation.Animate)
 		{
-			m_PoopyScript.Animate(s_fSpeedOffset + Speed.y);
+			m_PoopyScript.Animate(m_fSpeedOffset + Speed.y);
 		}
 	}
 }

@@ -33,7 +33,7 @@ public class ScrollerBall : MonoBehaviour
     private bool  m_bInvincible;
     private float m_fInvincibleCounter;
     private float m_fInvincibleMeter;
-    private float m_bHeight;
+    private float m_fHeight;
     private bool  m_bFalling;
     private bool  m_bLanding;
     private float m_fTimer;
@@ -54,7 +54,7 @@ public class ScrollerBall : MonoBehaviour
     {
         Message.GetComponent<TextMesh>().text = string.Empty;
         HideMessage();
-        m_bHeight     = transform.position.y;
+        m_fHeight     = transform.position.y;
         
         // Set by CollisionSaved before the scene reloads, so the continue popup opens again
         // straight away.
@@ -184,7 +184,7 @@ public class ScrollerBall : MonoBehaviour
             Center.color = Color.white;
         }
         // The ball is pinned to x 0 and its start height; only the world scrolls.
-        transform.position = new Vector3(0, m_bHeight, transform.position.z);
+        transform.position = new Vector3(0, m_fHeight, transform.position.z);
         transform.rotation = Quaternion.identity;
         
     }
