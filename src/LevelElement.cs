@@ -181,9 +181,9 @@ public class LevelElement : MonoBehaviour
             case ElementType.CustomBlock:
             case ElementType.Coin:
                 // Every non-text type shares this path and needs ShapeTemplate to be set.
-                GameObject start = Instantiate(ShapeTemplate) as GameObject;
-                if (Type == ElementType.SlowDown) start.GetComponent<BoxCollider2D>().size = new Vector2(3, 3);
-                m_renderer = start.GetComponent<SpriteRenderer>();
+                GameObject shape = Instantiate(ShapeTemplate) as GameObject;
+                if (Type == ElementType.SlowDown) shape.GetComponent<BoxCollider2D>().size = new Vector2(3, 3);
+                m_renderer = shape.GetComponent<SpriteRenderer>();
                 m_renderer.sortingOrder = Type != ElementType.SlowDown && Type != ElementType.Coin ? 100 : 1000;
                 // Kickers and ditches take the background palette, slow-down zones take the
                 // element colour at half alpha, and the rest take the plain element colour.

@@ -113,11 +113,11 @@ public class MainLogic : MonoBehaviour
 			UserManager.LastDistance = distance;
 		UserManager.DistanceToAdd = UserManager.LastDistance > 0;
 
-		var challengeName = "AllTextsScreen";
+		var allTextsScreen = "AllTextsScreen";
 
 		SaveScore();
 		if (ChallengeData != null) ChallengeData.Complete(this);
-		ScreenManager.GetInstance().Go(ScreenManager.GetInstance().GetScreenName() == challengeName ? challengeName : "EndGameScreen");
+		ScreenManager.GetInstance().Go(ScreenManager.GetInstance().GetScreenName() == allTextsScreen ? allTextsScreen : "EndGameScreen");
 	}
 
 	public void SaveScore()

@@ -228,26 +228,26 @@ public class Poopy : MonoBehaviour
 			// Frame-rate-independent step; at 60 fps it adds 1 per frame, capped at 1.
 			m_fMessageTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60);
 
-			float targetScale;
-			float s_fActualMessageScale;
+			float startScale;
+			float scaleChange;
 			AnimationManager.AnimationType targetAnimation;
 
 			// Tween receives a start value and a change; shown messages spring from 0.01 up to
 			// 0.2.
 			if (m_bMessageShow)
 			{
-				targetScale = MESSAGE_HIDE_SCALE;
-				s_fActualMessageScale = MESSAGE_SHOW_SCALE - MESSAGE_HIDE_SCALE;
+				startScale = MESSAGE_HIDE_SCALE;
+				scaleChange = MESSAGE_SHOW_SCALE - MESSAGE_HIDE_SCALE;
 				targetAnimation = AnimationManager.AnimationType.ElasticEaseO;
 			}
 			else
 			{
-				targetScale = MESSAGE_SHOW_SCALE;
-				s_fActualMessageScale = MESSAGE_HIDE_SCALE - MESSAGE_SHOW_SCALE;
+				startScale = MESSAGE_SHOW_SCALE;
+				scaleChange = MESSAGE_HIDE_SCALE - MESSAGE_SHOW_SCALE;
 				targetAnimation = AnimationManager.AnimationType.BackEaseI;
 			}
 
-			float resultScale = AnimationManager.Tween(m_fMessageTimer, targetScale, s_fActualMessageScale, m_fMessageDuration, targetAnimation);
+			float resultScale = AnimationManager.Tween(m_fMessageTimer, startScale, scaleChange, m_fMessageDuration, targetAnimation);
 
 			Message.transform.localScale = new Vector3(resultScale, resultScale, 1);
 		}

@@ -200,15 +200,15 @@ public class RollingBackground : MonoBehaviour
 			return;
 		
 		if(m_PoopyScript.AnimationType == Poopy.Animation.Wobble) {
-			bool isFirst = !m_PoopyScript.IsFloating() && !m_PoopyScript.IsDying();
+			bool isOnGround = !m_PoopyScript.IsFloating() && !m_PoopyScript.IsDying();
 			// Touch holds the wobble at 0.02; otherwise it grows with speed, up to 0.05.
 			float animationValue = MainLogic.TouchInProgress ? 0.02f : Mathf.Clamp(Speed.y, 0, 0.05f);
 			float initialScaleX = MainLogic.IsFalling ? MainLogic.PoopyObject.transform.localScale.x : POOPY_NORMAL_SCALE;
 			float initialScaleY = MainLogic.IsFalling ? MainLogic.PoopyObject.transform.localScale.y : POOPY_NORMAL_SCALE;
 			// The first branch shifts the phase by 5 * Speed.y rather than Speed.y, so the ball
 			// wobbles differently when not floating or dying.
-			float sx = initialScaleX + animationValue * (isFirst ? Mathf.Cos(POOPY_WOBBLE_FREQUENCY * Time.time + 5 * Speed.y) : Mathf.Cos(POOPY_WOBBLE_FREQUENCY * Time.time + Speed.y));
-			float sy = initialScaleY + animationValue * (isFirst ? Mathf.Sin(POOPY_WOBBLE_FREQUENCY * Time.time + 5 * Speed.y) : Mathf.Sin(POOPY_WOBBLE_FREQUENCY * Time.time + Speed.y));
+			float sx = initialScaleX + animationValue * (isOnGround ? Mathf.Cos(POOPY_WOBBLE_FREQUENCY * Time.time + 5 * Speed.y) : Mathf.Cos(POOPY_WOBBLE_FREQUENCY * Time.time + Speed.y));
+			float sy = initialScaleY + animationValue * (isOnGround ? Mathf.Sin(POOPY_WOBBLE_FREQUENCY * Time.time + 5 * Speed.y) : Mathf.Sin(POOPY_WOBBLE_FREQUENCY * Time.time + Speed.y));
 			m_PoopyScript.transform.localScale = new Vector3(sx, sy, 1);
 		}
 		else if(m_PoopyScript.AnimationType == Poopy.Animation.Animate)

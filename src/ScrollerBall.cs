@@ -114,11 +114,11 @@ public class ScrollerBall : MonoBehaviour
         {
             // Green and blue follow sin(0.2 * frames left), so the ball pulses from white to red.
             float r = Mathf.Sin(0.2f * m_nRedFlashDuration);
-            Color testColor = new Color(1, r, r, 1);
-            Bottom.color    = testColor;
-            Top.color       = testColor;
-            Center.color    = testColor;
-            Message.GetComponent<TextMesh>().color = testColor;
+            Color flashColor = new Color(1, r, r, 1);
+            Bottom.color    = flashColor;
+            Top.color       = flashColor;
+            Center.color    = flashColor;
+            Message.GetComponent<TextMesh>().color = flashColor;
             m_nRedFlashDuration--;
             return;
         }
@@ -161,10 +161,10 @@ public class ScrollerBall : MonoBehaviour
             m_fInvincibleCounter -= Mathf.Clamp01(Time.smoothDeltaTime*60);
             m_fInvincibleMeter -= RollingBackground.Speed.y;
 
-            Color testColor = new Color(1,1,1, Mathf.PingPong(Time.time, 1));
-            Bottom.color = testColor;
-            Top.color = testColor;
-            Center.color = testColor;
+            Color blinkColor = new Color(1,1,1, Mathf.PingPong(Time.time, 1));
+            Bottom.color = blinkColor;
+            Top.color = blinkColor;
+            Center.color = blinkColor;
             
             if(m_fInvincibleCounter < 0 || m_fInvincibleMeter < 0)
             {
@@ -193,19 +193,19 @@ public class ScrollerBall : MonoBehaviour
     {
         m_fFloatCounter -= Mathf.Clamp01(Time.smoothDeltaTime*60);
         // m_fAmplitude lies in 1 to 50 here, so the peak scale gain stays within 0.05 to 0.5.
-        float fAmplitude = Mathf.Lerp(0.05f, 0.5f, m_fAmplitude/100f);
+        float fScaleGain = Mathf.Lerp(0.05f, 0.5f, m_fAmplitude/100f);
         float fTime      = m_fAmplitude - m_fFloatCounter;
         // A parabola over the float time: zero at the start and end, and at the midpoint it is
-        // m_fAmplitude * fAmplitude / 16.
-        float fIncrement = fTime * (fAmplitude / 4f) * (1f - fTime / m_fAmplitude);
+        // m_fAmplitude * fScaleGain / 16.
+        float fIncrement = fTime * (fScaleGain / 4f) * (1f - fTime / m_fAmplitude);
         
         Ball.transform.localScale = Vector3.one * (START_SCALE + fIncrement * START_SCALE);
 
         // Rises from 0 to 1 at the midpoint and back to 0, so the shadow drifts furthest at the
         // top of the jump.
-        float angle = 1f - Mathf.Abs(2f * fTime / m_fAmplitude - 1f);
+        float fPeak = 1f - Mathf.Abs(2f * fTime / m_fAmplitude - 1f);
 
-        Shadow.transform.position = transform.position + new Vector3(Mathf.Lerp(SHADOW_POSITION.x, SHADOW_POSITION.x * m_fAmplitude * SHADOW_DISTANCE , angle), Mathf.Lerp(SHADOW_POSITION.y, SHADOW_POSITION.y * m_fAmplitude * SHADOW_DISTANCE, angle), SHADOW_POSITION.z);
+        Shadow.transform.position = transform.position + new Vector3(Mathf.Lerp(SHADOW_POSITION.x, SHADOW_POSITION.x * m_fAmplitude * SHADOW_DISTANCE , fPeak), Mathf.Lerp(SHADOW_POSITION.y, SHADOW_POSITION.y * m_fAmplitude * SHADOW_DISTANCE, fPeak), SHADOW_POSITION.z);
 
         if(m_fFloatCounter < 0)
         {
@@ -230,10 +230,10 @@ public class ScrollerBall : MonoBehaviour
             return;
         
         // Assumes every trigger collider has a parent transform.
-        GameObject pColider = other.transform.parent.gameObject;
-        if(pColider != null)
+        GameObject parentObject = other.transform.parent.gameObject;
+        if(parentObject != null)
         {
-            LevelElement script = pColider.gameObject.GetComponent<LevelElement>();
+            LevelElement script = parentObject.gameObject.GetComponent<LevelElement>();
             if(script != null && script.Type == LevelElement.ElementType.StaticKicker)
             {
                 // Each kicker launches the ball only once per run, because it is stored in
