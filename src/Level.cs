@@ -131,7 +131,7 @@ public class Level : MonoBehaviour
                         int scaleX = template_go.transform.localScale.x < 0 ? -1 : 1;
 						int scaleY = template_go.transform.localScale.y < 0 ? -1 : 1;
                         em.ShapeTemplate = m_arrCustomElements[template_name];
-                        var s = ((Vector2)em.transform.localScale);
+                        var s = em.transform.localScale;
                         em.transform.localScale = new Vector2(s.x*scaleX, s.y*scaleY);
                     }
                 }
@@ -150,18 +150,17 @@ public class Level : MonoBehaviour
                 if (elem.Attributes["TEXTURE"] != null)
                 {
                     string asset_path = elem.Attributes["TEXTURE"].Value;
-                    Sprite s = Resources.Load<Sprite>(asset_path);
-                    em.Texture = s;
+                    em.Texture = Resources.Load<Sprite>(asset_path);
                 }
 
                 if (elem.Attributes["MOVEMENT"] != null)
                 {
-                    em.Movement = (LevelElement.MovementType)Enum.Parse(typeof(LevelElement.MovementType), (string)elem.Attributes["MOVEMENT"].Value, true);
+                    em.Movement = (LevelElement.MovementType)Enum.Parse(typeof(LevelElement.MovementType), elem.Attributes["MOVEMENT"].Value, true);
                 }
 
                 // TYPE has no fallback, so a missing TYPE attribute or an unknown name throws and
                 // stops the parse.
-                em.Type = (LevelElement.ElementType)Enum.Parse(typeof(LevelElement.ElementType), (string)elem.Attributes["TYPE"].Value, true);
+                em.Type = (LevelElement.ElementType)Enum.Parse(typeof(LevelElement.ElementType), elem.Attributes["TYPE"].Value, true);
                 m_arrElements.Add(em);
             }
         }

@@ -191,7 +191,6 @@ public class LevelElement : MonoBehaviour
 
                 if (m_bWhiteElements || Type == ElementType.Coin) m_renderer.color = Color.white;
 
-                Sprite sprite;
                 // The parent is reset to the origin first so that the child's world position
                 // becomes its local offset of zero.
                 transform.position = Vector3.zero;
@@ -206,8 +205,7 @@ public class LevelElement : MonoBehaviour
                     // or the template.
                     if (SkinManager.HasTexture(Texture.texture.name))
                     {
-                        sprite = SkinManager.GetTexture(Texture.texture.name).ToSprite();
-                        m_renderer.sprite = sprite;
+                        m_renderer.sprite = SkinManager.GetTexture(Texture.texture.name).ToSprite();
                     }
                     else
                     {
@@ -219,8 +217,7 @@ public class LevelElement : MonoBehaviour
                 else
                 if (SkinManager.HasTexture(m_renderer.sprite.texture.name))
                 {
-                    sprite = SkinManager.GetTexture(m_renderer.sprite.texture.name).ToSprite();
-                    m_renderer.sprite = sprite;
+                    m_renderer.sprite = SkinManager.GetTexture(m_renderer.sprite.texture.name).ToSprite();
                 }
 
                 // Y is measured from the current scroll height: an element 10 above it is placed
@@ -287,7 +284,7 @@ public class LevelElement : MonoBehaviour
         switch (Type)
         {
             case ElementType.Coin:
-                m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0,0,0)*Quaternion.Euler(0, m_renderer.transform.rotation.eulerAngles.y + 2, 0);
+                m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0, m_renderer.transform.rotation.eulerAngles.y + 2, 0);
                 goto case ElementType.MovingBlock;
             case ElementType.MovingBlock:
                 // Each frame adds up to 1 tick, scaled to 60 fps and clamped, so a long frame
@@ -307,10 +304,10 @@ public class LevelElement : MonoBehaviour
                 transform.position = new Vector3((AnimationManager.Tween(timer, initialPosition, deltaPosition, duration, animationType)), transform.position.y, transform.position.z);
                 // Rotating moving blocks need a shadow, because this line writes through
                 // m_shadowRenderer.
-                if (Rotating) m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0,0,0)*Quaternion.Euler(0, 0, m_renderer.transform.rotation.eulerAngles.z + Speed*(ClockWise ? -1 : 1));
+                if (Rotating) m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0, 0, m_renderer.transform.rotation.eulerAngles.z + Speed*(ClockWise ? -1 : 1));
             break;
             case ElementType.RotatingBlock:
-                m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0,0,0)*Quaternion.Euler(0, 0, m_renderer.transform.rotation.eulerAngles.z + Speed);
+                m_renderer.transform.rotation = m_shadowRenderer.transform.rotation = Quaternion.Euler(0, 0, m_renderer.transform.rotation.eulerAngles.z + Speed);
             break;
             case ElementType.PivotRotatingBlock:
                 // The pivot is scrolled separately, because the orbit below recomputes the

@@ -91,7 +91,7 @@ public class Poopy : MonoBehaviour
 	public void Awake()
 	{
 		if (SkinManager.HasVar("ANIMATION"))
-			AnimationType = (Animation)(int)System.Enum.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
+			AnimationType = (Animation)System.Enum.Parse(typeof(Animation), SkinManager.GetVar("ANIMATION"));
 		if (SkinManager.HasVar("ANIMATION_SPEED"))
 			m_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture);
 		if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
@@ -295,10 +295,9 @@ public class Poopy : MonoBehaviour
 
 		if (m_bFalling)
 		{
-			var mult = 1;
 			if (m_nTimer < m_fFallDuration)
 			{
-				m_nTimer += mult;
+				m_nTimer++;
 				// Shrinks by 5% per frame; after 50 frames the scale is about 0.077 of the start.
 				transform.localScale = new Vector3(transform.localScale.x * 0.95f, transform.localScale.y * 0.95f, transform.localScale.z);
 			}
@@ -382,7 +381,7 @@ public class Poopy : MonoBehaviour
 		var obj = other.transform.parent.gameObject;
 		if (obj != null)
 		{
-			var pickup = obj.gameObject.GetComponent<LevelElement>();
+			var pickup = obj.GetComponent<LevelElement>();
 
 			if (pickup != null && pickup.Type == LevelElement.ElementType.StaticKicker)
 			{
@@ -525,12 +524,12 @@ public class Poopy : MonoBehaviour
 
 		if (MainLogic.ChallengeData == null)
 			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER",
-				new object[] { string.Empty, (object)("$c|" + ConstantManager.COINS_SAVEME).NL(), "TXT_POPUP_CONTINUE" },
+				new object[] { string.Empty, ("$c|" + ConstantManager.COINS_SAVEME).NL(), "TXT_POPUP_CONTINUE" },
 				new string[] { "NO", ("$c|" + ConstantManager.COINS_SAVEME).NL() },
 				new PopupManager.PopupCallback[] { CollisionFailed, CollisionSaved }, 0, MainLogic.WaitingForPayment ? PopupManager.PopupType.PopupWaitingPayment : PopupManager.PopupType.CoinDeductQuestion);
 		else
 			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER",
-				new object[] { string.Empty, (object)("$c|" + ConstantManager.COINS_SAVEME).NL(), "TXT_POPUP_CONTINUE" },
+				new object[] { string.Empty, ("$c|" + ConstantManager.COINS_SAVEME).NL(), "TXT_POPUP_CONTINUE" },
 				new string[] { "NO", ("$c|" + ConstantManager.COINS_SAVEME).NL() },
 				new PopupManager.PopupCallback[] { delegate { ScreenManager.GetInstance().Go("EndGameScreen"); }, CollisionSaved }, 0, MainLogic.WaitingForPayment ? PopupManager.PopupType.PopupWaitingPayment : PopupManager.PopupType.CoinDeductQuestion);
 	}
@@ -538,9 +537,7 @@ public class Poopy : MonoBehaviour
 	private void CollisionFailed()
 	{
 		UserManager.LastScore = (int)MainLogic.CurrentHeight;
-		UserManager.CoinsToAdd = MainLogic.ChallengeData == null
-		? false
-		: true;
+		UserManager.CoinsToAdd = MainLogic.ChallengeData != null;
 		MainLogic.WaitingForPayment = false;
 		ScreenManager.GetInstance().Go("EndGameScreen");
 	}

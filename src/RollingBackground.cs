@@ -161,8 +161,7 @@ public class RollingBackground : MonoBehaviour
 		}
 		else
 		{
-			Color c = Color.white;
-			renderer.color = c;
+			renderer.color = Color.white;
 		}
 	}
 

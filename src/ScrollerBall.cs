@@ -233,7 +233,7 @@ public class ScrollerBall : MonoBehaviour
         GameObject parentObject = other.transform.parent.gameObject;
         if(parentObject != null)
         {
-            LevelElement script = parentObject.gameObject.GetComponent<LevelElement>();
+            LevelElement script = parentObject.GetComponent<LevelElement>();
             if(script != null && script.Type == LevelElement.ElementType.StaticKicker)
             {
                 // Each kicker launches the ball only once per run, because it is stored in
