@@ -19,7 +19,7 @@ public class Poopy : MonoBehaviour
 	/// <summary>
 	/// Divides by 90 rather than 180, so the sine is taken of 80 degrees, not 40.
 	/// </summary>
-	private static float s_fJumpAngle = JUMP_UNIT * Mathf.Sin(JUMP_ANGLE * Mathf.PI / 90);
+	private static float s_fJumpRange = JUMP_UNIT * Mathf.Sin(JUMP_ANGLE * Mathf.PI / 90);
 
 	public GameObject Ball;
 	public SpriteRenderer PoopySprite;
@@ -618,7 +618,7 @@ public class Poopy : MonoBehaviour
 		if (m_bFloating)
 		{
 			// Launch height grows with the square of speed, capped at MAX_JUMP_AMPLITUDE.
-			var mult = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpAngle;
+			var mult = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpRange;
 
 			m_fAmplitude = Mathf.Clamp(mult, 1, MAX_JUMP_AMPLITUDE);
 			m_fFloatCounter = m_fAmplitude;

@@ -133,8 +133,8 @@ public class RollingBackground : MonoBehaviour
 
 	private void SpawnBackground(Vector3 position)
 	{
-		m_nSpawnCount++;
 		// Tracks spawns so the first LAST_LEVEL_OFFSET tiles can take the previous colour.
+		m_nSpawnCount++;
 		m_nRullerCounter += 2;
 		GameObject box = Instantiate(TemplateBackground, position, Quaternion.identity) as GameObject;
 		SpriteRenderer renderer = box.GetComponent<SpriteRenderer>();

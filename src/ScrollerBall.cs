@@ -41,7 +41,7 @@ public class ScrollerBall : MonoBehaviour
     /// Projectile range factor JUMP_UNIT * sin(2 * 40 degrees), about 1500 * 0.985 = 1477;
     /// SetFloating multiplies it by Speed.y squared.
     /// </summary>
-    private static float s_fJumpAngle           = JUMP_UNIT * Mathf.Sin(2 * JUMP_ANGLE * Mathf.Deg2Rad);
+    private static float s_fJumpRange           = JUMP_UNIT * Mathf.Sin(2 * JUMP_ANGLE * Mathf.Deg2Rad);
     private int      m_nRedFlashDuration;
     private float    m_fMessageTimer;
     private float    m_fMessageDuration;
@@ -415,7 +415,7 @@ public class ScrollerBall : MonoBehaviour
         {
             // Jump length grows with the square of speed and is clamped to 1 to 50 frames; at
             // Speed.y 0.1 it is about 14.8.
-            float ampl = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpAngle;
+            float ampl = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpRange;
             m_fAmplitude = Mathf.Clamp(ampl, 1, MAX_JUMP_AMPLITUDE);
             m_fFloatCounter = m_fAmplitude;
         }
